@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Mellelix.Utilities;
 using Mellelix.CommonUtilities;
 using Mellelix.DataObjects;
 using NHibernate.Linq;

@@ -3,13 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using Mellelix.DataObjects.Customers;
 using NHibernate;
-using Mellelix.DataObjects.Builders.Customers;
 using NHibernate.Criterion;
-using Mellelix.CommonUtilities.Logging;
 using Mellelix.DataObjects;
 using NHibernate.Transform;
 using NHibernate.Linq;
-using Mellelix.DataObjects.Internal;
 using Mellelix.CommonUtilities;
 
 namespace Mellelix.DataAccess

@@ -10,9 +10,7 @@ using System.Data;
 using Mellelix.DataObjects;
 using Mellelix.DataObjects.Staff;
 using Mellelix.DataObjects.FixedAsset;
-using Mellelix.CommonUtilities.TDClient.Cryptography;
 using Mellelix.CommonUtilities;
-using Mellelix.CommonUtilities.Messaging;
 using log4net;
 
 namespace Mellelix.DataAccess

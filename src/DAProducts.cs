@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using Mellelix.CommonUtilities;
-using Mellelix.DataObjects.Abstract;
 using Mellelix.DataObjects.Products;
 using NHibernate;
 using NHibernate.Criterion;

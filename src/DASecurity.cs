@@ -4,7 +4,6 @@ using System.Linq;
 using NHibernate;
 using NHibernate.Criterion;
 using NHibernate.Linq;
-using Mellelix.Utilities;
 using Mellelix.DataObjects;
 
 namespace Mellelix.DataAccess

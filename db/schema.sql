@@ -1,0 +1,89 @@
+-- The database in its plainest working form, for MariaDB: one table per mapped class, named as
+-- the class without "DO", with columns named as its properties. db/setup.sh loads it.
+
+-- ==== Security ====
+
+CREATE TABLE `User` (
+  UserID INT AUTO_INCREMENT PRIMARY KEY,
+  Username VARCHAR(100),
+  IsActive TINYINT(1) NOT NULL,
+  IsDeleted TINYINT(1) NOT NULL
+);
+
+CREATE TABLE ContactDetail (
+  ContactDetailID INT AUTO_INCREMENT PRIMARY KEY,
+  FirstName VARCHAR(100), LastName VARCHAR(100), CompanyName VARCHAR(100), PreferredName VARCHAR(100),
+  Address1 VARCHAR(100), StreetNumber VARCHAR(20), Address2 VARCHAR(100), Suburb VARCHAR(100),
+  City VARCHAR(100), PostCode VARCHAR(20), PhoneHome VARCHAR(50), PhoneHomeMobile VARCHAR(50),
+  PhoneBusiness VARCHAR(50), PhoneBusinessMobile VARCHAR(50), EmailPersonal VARCHAR(100),
+  EmailBusiness VARCHAR(100), Fax VARCHAR(50)
+);
+
+-- ==== Staff ====
+
+CREATE TABLE StaffMember (
+  StaffMemberID INT AUTO_INCREMENT PRIMARY KEY,
+  StaffCode VARCHAR(50),
+  UserID INT NOT NULL,
+  DepartmentID INT NOT NULL,
+  IsActive TINYINT(1) NOT NULL,
+  IsDeleted TINYINT(1) NOT NULL
+);
+
+-- ==== Lookups ====
+
+CREATE TABLE LookupExternal (
+  LookupID INT AUTO_INCREMENT PRIMARY KEY,
+  Collection INT NOT NULL,
+  Code VARCHAR(50),
+  Description VARCHAR(200),
+  Sequence INT NOT NULL,
+  IsSystem TINYINT(1) NOT NULL,
+  IsActive TINYINT(1) NOT NULL,
+  IsDeleted TINYINT(1) NOT NULL
+);
+
+-- ==== Products ====
+
+CREATE TABLE Product (
+  ProductID INT AUTO_INCREMENT PRIMARY KEY,
+  ProductCode VARCHAR(50),
+  Description VARCHAR(200),
+  ProductTypeID INT,
+  ProductGroupID INT,
+  ProductSubGroupID INT,
+  TrackQuantities TINYINT(1) NOT NULL,
+  StopAllSales TINYINT(1) NOT NULL,
+  IsSystem TINYINT(1) NOT NULL,
+  IsActive TINYINT(1) NOT NULL,
+  IsDeleted TINYINT(1) NOT NULL
+);
+
+CREATE TABLE ProductBarcode (
+  ProductBarcodeID INT AUTO_INCREMENT PRIMARY KEY,
+  ProductID INT,
+  Barcode VARCHAR(50),
+  IsActive TINYINT(1) NOT NULL,
+  IsDeleted TINYINT(1) NOT NULL
+);
+
+CREATE TABLE ProductTransaction (
+  ProductTransactionID INT AUTO_INCREMENT PRIMARY KEY,
+  TransactionDate DATETIME NOT NULL,
+  LocationFromID INT NOT NULL,
+  LocationToID INT NOT NULL,
+  PostedDate DATETIME NOT NULL,
+  IsActive TINYINT(1) NOT NULL,
+  IsDeleted TINYINT(1) NOT NULL
+);
+
+-- ==== Customers ====
+
+-- ==== Fixed assets ====
+
+-- ==== Admin, import and export ====
+
+-- ==== Audit ====
+
+-- ==== Common and reporting ====
+

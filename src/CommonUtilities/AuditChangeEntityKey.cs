@@ -1,0 +1,8 @@
+namespace Mellelix.CommonUtilities
+{
+    public enum AuditChangeEntityKey
+    {
+        Name = 1,
+        Address = 2
+    }
+}

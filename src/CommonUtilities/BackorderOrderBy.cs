@@ -1,0 +1,8 @@
+namespace Mellelix.CommonUtilities
+{
+    public enum BackorderOrderBy
+    {
+        TransactionDate,
+        InvoiceNumber
+    }
+}

@@ -1,0 +1,11 @@
+namespace Mellelix.CommonUtilities
+{
+    public enum InvoiceStatusType
+    {
+        Saved,
+        Invoiced,
+        Held,
+        Backorders,
+        All
+    }
+}

@@ -1,0 +1,7 @@
+namespace Mellelix.CommonUtilities
+{
+    public enum ProductPricingLevelType
+    {
+        Normal = 1000
+    }
+}

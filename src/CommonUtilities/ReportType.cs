@@ -1,0 +1,8 @@
+namespace Mellelix.CommonUtilities
+{
+    public enum ReportType
+    {
+        Customers = 1,
+        Products = 2
+    }
+}

@@ -1,0 +1,7 @@
+namespace Mellelix.DataObjects.FixedAsset
+{
+    public class DOFixedAssetJournalExport
+    {
+        public virtual int JournalExportID { get; set; }
+    }
+}

@@ -1,0 +1,54 @@
+using System;
+using System.Data;
+using Xunit;
+
+namespace Mellelix.DataAccess.Tests
+{
+    public class DAAdminTests
+    {
+        private readonly DAAdmin _admin = new DAAdmin(Db.ConnectionString);
+
+        public DAAdminTests()
+        {
+            Db.Clear("User");
+        }
+
+        [Fact]
+        public void ExecuteNonQuerySMORunsEveryBatchAndCountsTheRows()
+        {
+            var script = "INSERT INTO `User` (Username, IsActive, IsDeleted) VALUES ('a', 1, 0);\nGO\n" +
+                         "INSERT INTO `User` (Username, IsActive, IsDeleted) VALUES ('b', 1, 0), ('c', 1, 0);\n  go  \n";
+
+            Assert.Equal(3, _admin.ExecuteNonQuerySMO(Db.ConnectionString, script));
+            Assert.Equal(3L, Convert.ToInt64(Db.Exec("SELECT COUNT(*) FROM `User`")));
+        }
+
+        [Fact]
+        public void ExecuteNonQuerySMOThrowsWhenABatchFails()
+        {
+            var script = "INSERT INTO `User` (Username, IsActive, IsDeleted) VALUES ('a', 1, 0)\nGO\nINSERT INTO NoSuchTable VALUES (1)";
+
+            Assert.ThrowsAny<Exception>(() => _admin.ExecuteNonQuerySMO(Db.ConnectionString, script));
+        }
+
+        [Fact]
+        public void ExecuteScalarReturnsTheFirstColumnOfTheFirstRowOrNull()
+        {
+            Db.Exec("INSERT INTO `User` (Username, IsActive, IsDeleted) VALUES ('a', 1, 0), ('b', 1, 0)");
+
+            Assert.Equal("a", _admin.ExecuteScalar(Db.ConnectionString, "SELECT Username, UserID FROM `User` ORDER BY Username"));
+            Assert.Null(_admin.ExecuteScalar(Db.ConnectionString, "SELECT Username FROM `User` WHERE Username = 'z'"));
+        }
+
+        [Fact]
+        public void GetDataTableLoadsTheRowsOfTheQuery()
+        {
+            Db.Exec("INSERT INTO `User` (Username, IsActive, IsDeleted) VALUES ('a', 1, 0), ('b', 0, 0)");
+
+            var table = _admin.GetDataTable("SELECT Username, IsActive FROM `User` ORDER BY Username");
+
+            Assert.Equal(2, table.Rows.Count);
+            Assert.Equal("b", table.Rows[1]["Username"]);
+        }
+    }
+}
