@@ -43,6 +43,22 @@ CREATE TABLE LookupExternal (
   IsDeleted TINYINT(1) NOT NULL
 );
 
+CREATE TABLE NoteValue (
+  NoteValueID INT AUTO_INCREMENT PRIMARY KEY,
+  EntityID INT NOT NULL,
+  Entity INT NOT NULL,
+  IsActive TINYINT(1) NOT NULL,
+  IsDeleted TINYINT(1) NOT NULL
+);
+
+-- ==== View definitions: the result fields that each search returns ====
+
+CREATE TABLE ViewDefField (
+  ViewDefFieldID INT AUTO_INCREMENT PRIMARY KEY,
+  ViewDefID INT NOT NULL,
+  FieldName VARCHAR(100) NOT NULL
+);
+
 -- ==== Products ====
 
 CREATE TABLE Product (
