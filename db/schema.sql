@@ -95,6 +95,107 @@ CREATE TABLE ProductTransaction (
 
 -- ==== Customers ====
 
+CREATE TABLE Customer (
+  CustomerID INT AUTO_INCREMENT PRIMARY KEY,
+  CustomerCode VARCHAR(50),
+  CustomerIDNatural VARCHAR(50),
+  CustomerGroupID INT NOT NULL,
+  CustomerTypeID INT NOT NULL,
+  SalesRepID INT NOT NULL,
+  MarketingTypeID INT NOT NULL,
+  ContactDetailID INT,
+  IsActive TINYINT(1) NOT NULL,
+  IsDeleted TINYINT(1) NOT NULL
+);
+
+CREATE TABLE CustomerContact (
+  CustomerContactID INT AUTO_INCREMENT PRIMARY KEY,
+  CustomerID INT NOT NULL,
+  ContactDetailID INT
+);
+
+CREATE TABLE CustomerDeliveryAddress (
+  CustomerDeliveryAddressID INT AUTO_INCREMENT PRIMARY KEY,
+  CustomerID INT NOT NULL,
+  ContactDetailID INT NOT NULL
+);
+
+CREATE TABLE CustomerBudget (
+  CustomerBudgetID INT AUTO_INCREMENT PRIMARY KEY,
+  CustomerID INT NOT NULL,
+  FinancialYearStart DATETIME NOT NULL
+);
+
+CREATE TABLE CustomerBalance (
+  CustomerBalanceID INT AUTO_INCREMENT PRIMARY KEY,
+  CustomerID INT NOT NULL,
+  BranchID INT NOT NULL,
+  Year DATETIME NOT NULL,
+  IsActive TINYINT(1) NOT NULL,
+  IsDeleted TINYINT(1) NOT NULL
+);
+
+CREATE TABLE CustomerQuote (
+  QuoteID INT AUTO_INCREMENT PRIMARY KEY,
+  QuoteStatusID INT NOT NULL,
+  Name VARCHAR(100),
+  QuoteNumber VARCHAR(50),
+  OrderNumber VARCHAR(50),
+  Reference VARCHAR(100),
+  ProductTransactionID INT,
+  IsActive TINYINT(1) NOT NULL,
+  IsDeleted TINYINT(1) NOT NULL
+);
+
+CREATE TABLE CustomerInvoice (
+  InvoiceID INT AUTO_INCREMENT PRIMARY KEY,
+  CustomerID INT NOT NULL,
+  Name VARCHAR(100),
+  InvoiceNumber VARCHAR(50),
+  Reference VARCHAR(100),
+  Title VARCHAR(100),
+  IsPending TINYINT(1) NOT NULL,
+  IsHeld TINYINT(1) NOT NULL,
+  ProductTransactionID INT,
+  IsActive TINYINT(1) NOT NULL,
+  IsDeleted TINYINT(1) NOT NULL
+);
+
+CREATE TABLE CustomerProduct (
+  CustomerProductID INT AUTO_INCREMENT PRIMARY KEY,
+  CustomerID INT NOT NULL,
+  LastSaleDate DATETIME NOT NULL,
+  InvoiceNumber VARCHAR(50),
+  SellingUnits VARCHAR(50),
+  ProductID INT,
+  IsActive TINYINT(1) NOT NULL,
+  IsDeleted TINYINT(1) NOT NULL
+);
+
+-- The pending, active, undeleted invoices of a customer (0: every customer) dated in the range,
+-- the held ones when IncludeHeld and the unheld ones when IncludeUnheld. OrderBy is
+-- BackorderOrderBy (0 TransactionDate, 1 InvoiceNumber), OrderByDirection is OrderByDirection
+-- (0 Ascending, 1 Descending). Columns are qualified: a bare CustomerID is the parameter.
+DELIMITER //
+CREATE PROCEDURE GetCustomerBackorders(IN CustomerID INT, IN DateFrom DATETIME, IN DateTo DATETIME,
+  IN IncludeHeld TINYINT(1), IN IncludeUnheld TINYINT(1), IN OrderBy INT, IN OrderByDirection INT)
+BEGIN
+  SELECT i.InvoiceID, i.InvoiceNumber, i.CustomerID, i.Name, t.TransactionDate, i.IsHeld
+  FROM CustomerInvoice i
+  JOIN ProductTransaction t ON t.ProductTransactionID = i.ProductTransactionID
+  WHERE i.IsPending = 1 AND i.IsActive = 1 AND i.IsDeleted = 0
+    AND (CustomerID = 0 OR i.CustomerID = CustomerID)
+    AND t.TransactionDate BETWEEN DateFrom AND DateTo
+    AND ((IncludeHeld AND i.IsHeld = 1) OR (IncludeUnheld AND i.IsHeld = 0))
+  ORDER BY
+    CASE WHEN OrderBy = 0 AND OrderByDirection = 0 THEN t.TransactionDate END ASC,
+    CASE WHEN OrderBy = 0 AND OrderByDirection = 1 THEN t.TransactionDate END DESC,
+    CASE WHEN OrderBy = 1 AND OrderByDirection = 0 THEN i.InvoiceNumber END ASC,
+    CASE WHEN OrderBy = 1 AND OrderByDirection = 1 THEN i.InvoiceNumber END DESC,
+    i.InvoiceID;
+END //
+DELIMITER ;
+
 -- ==== Fixed assets ====
 
 -- ==== Admin, import and export ====
