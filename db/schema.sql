@@ -93,6 +93,95 @@ CREATE TABLE ProductTransaction (
   IsDeleted TINYINT(1) NOT NULL
 );
 
+CREATE TABLE ProductPricingLevel (
+  ProductPricingLevelID INT AUTO_INCREMENT PRIMARY KEY,
+  LookupExternalID INT NOT NULL,
+  PricingLevelType INT NOT NULL,
+  ProductID INT
+);
+
+CREATE TABLE ProductPricingPromo (
+  ProductPricingPromoID INT AUTO_INCREMENT PRIMARY KEY,
+  DateFrom DATETIME NOT NULL,
+  DateTo DATETIME NOT NULL,
+  ProductPricingLevelID INT,
+  IsActive TINYINT(1) NOT NULL,
+  IsDeleted TINYINT(1) NOT NULL
+);
+
+CREATE TABLE ProductLocation (
+  ProductLocationID INT AUTO_INCREMENT PRIMARY KEY
+);
+
+-- The bin locations of a product location: DOLookupExternal rows.
+CREATE TABLE ProductLocationBin (
+  ProductLocationID INT NOT NULL,
+  LookupID INT NOT NULL
+);
+
+-- A product's balance at one location.
+CREATE TABLE ProductStock (
+  ProductStockID INT AUTO_INCREMENT PRIMARY KEY,
+  ProductID INT NOT NULL,
+  ProductLocationID INT NOT NULL
+);
+
+CREATE TABLE ProductStockSerial (
+  ProductStockSerialID INT AUTO_INCREMENT PRIMARY KEY,
+  SerialNumber VARCHAR(100),
+  SerialStatus INT NOT NULL,
+  ProductStockID INT,
+  IsActive TINYINT(1) NOT NULL,
+  IsDeleted TINYINT(1) NOT NULL
+);
+
+-- DOProductStockSerialResult: each serial with the product of its stock row.
+CREATE VIEW ProductStockSerialResult AS
+  SELECT s.ProductStockSerialID, s.SerialNumber, st.ProductID, s.IsActive, s.IsDeleted
+  FROM ProductStockSerial s JOIN ProductStock st ON st.ProductStockID = s.ProductStockID;
+
+CREATE TABLE ProductStocktake (
+  ProductStocktakeID INT AUTO_INCREMENT PRIMARY KEY,
+  ProductLocationID INT NOT NULL
+);
+
+CREATE TABLE ProductStocktakeSnapshot (
+  ProductStocktakeSnapshotID INT AUTO_INCREMENT PRIMARY KEY,
+  ProductStocktakeID INT NOT NULL,
+  ProductID INT,
+  IsDeleted TINYINT(1) NOT NULL
+);
+
+CREATE TABLE ProductStocktakeAudit (
+  ProductStocktakeAuditID INT AUTO_INCREMENT PRIMARY KEY,
+  ClosedDate DATETIME NOT NULL,
+  ProductID INT,
+  ProductStocktakeID INT,
+  IsDeleted TINYINT(1) NOT NULL
+);
+
+-- ProductSearch(ViewDefID, IncludeActive, IncludeInactive): ProductID and the view's fields (the
+-- ViewDefField names that are columns of Product) of the undeleted products whose id is not 0:
+-- the active ones when IncludeActive, the inactive ones when IncludeInactive.
+DELIMITER //
+CREATE PROCEDURE ProductSearch(IN pViewDefID INT, IN pIncludeActive TINYINT(1), IN pIncludeInactive TINYINT(1))
+BEGIN
+  SET @ProductSearchFields = NULL;
+  SELECT GROUP_CONCAT(CONCAT(', `', c.COLUMN_NAME, '`') ORDER BY f.ViewDefFieldID SEPARATOR '')
+    INTO @ProductSearchFields
+    FROM ViewDefField f
+    JOIN information_schema.COLUMNS c
+      ON c.TABLE_SCHEMA = DATABASE() AND c.TABLE_NAME = 'Product' AND c.COLUMN_NAME = f.FieldName
+   WHERE f.ViewDefID = pViewDefID AND c.COLUMN_NAME <> 'ProductID';
+  SET @ProductSearchSql = CONCAT('SELECT ProductID', IFNULL(@ProductSearchFields, ''),
+    ' FROM Product WHERE IsDeleted = 0 AND ProductID <> 0',
+    ' AND ((IsActive = 1 AND ?) OR (IsActive = 0 AND ?))');
+  PREPARE ProductSearchStmt FROM @ProductSearchSql;
+  EXECUTE ProductSearchStmt USING pIncludeActive, pIncludeInactive;
+  DEALLOCATE PREPARE ProductSearchStmt;
+END //
+DELIMITER ;
+
 -- ==== Customers ====
 
 -- ==== Fixed assets ====

@@ -530,9 +530,9 @@ namespace Mellelix.DataAccess {
                         .Add(Restrict.Between("g.Code", prefs.ProdGroupFrom, prefs.ProdGroupTo));
                 }
 
-                if (!(String.IsNullOrWhiteSpace(prefs.ProdGroupFrom)) || !(prefs.ProdSubGroupTo.Contains("ZZZZZ"))) {
+                if (!(String.IsNullOrWhiteSpace(prefs.ProdSubGroupFrom)) || !(prefs.ProdSubGroupTo.Contains("ZZZZZ"))) {
                     criteria.CreateAlias("product.ProductSubGroupObject", "sg")
-                        .Add(Restrict.Between("sg.Code", prefs.ProdGroupFrom, prefs.ProdSubGroupTo));
+                        .Add(Restrict.Between("sg.Code", prefs.ProdSubGroupFrom, prefs.ProdSubGroupTo));
                 }
 
                 // && binds tighter than ||. The bin filter applies when BinLocationFrom is set, or
@@ -580,9 +580,9 @@ namespace Mellelix.DataAccess {
                     criteria.CreateAlias("product.ProductGroupObject", "g")
                         .Add(Restrict.Between("g.Code", prefs.ProdGroupFrom, prefs.ProdGroupTo));
                 }
-                if (!(String.IsNullOrWhiteSpace(prefs.ProdGroupFrom)) || !(prefs.ProdSubGroupTo.Contains("ZZZZZ"))) {
+                if (!(String.IsNullOrWhiteSpace(prefs.ProdSubGroupFrom)) || !(prefs.ProdSubGroupTo.Contains("ZZZZZ"))) {
                     criteria.CreateAlias("product.ProductSubGroupObject", "sg")
-                        .Add(Restrict.Between("sg.Code", prefs.ProdGroupFrom, prefs.ProdSubGroupTo));
+                        .Add(Restrict.Between("sg.Code", prefs.ProdSubGroupFrom, prefs.ProdSubGroupTo));
                 }
 
                 if (prefs.ProductTypeID > 0) {
