@@ -401,7 +401,6 @@ namespace Mellelix.DataAccess {
                     .CreateAlias("PricingLevels", "pl")
                     .SetFetchMode("pl", FetchMode.Join)
                     .Add(Restrict.Eq("pl.LookupExternalID", pricingLevelLookupID))
-                    .SetFetchMode("PricingLevels", FetchMode.Select)//set back to normal (it is a select by default anyway)
                      .CreateAlias("pl.PricingPromotions", "pp")
                      .Add(Restrict.Between("pp.DateFrom", currentFromDateFrom, currentFromDateTo))
                      .Add(Restrict.Between("pp.DateTo", currentToDateFrom, currentToDateTo));

@@ -222,6 +222,19 @@ public class DAProductsTests
     }
 
     [Fact]
+    public void ProductsUpdatedByPromotionDateUpdateFollowLevelDatesAndRanges()
+    {
+        var ps = Range();
+        var lv = new[] { Lv(ps[0]), Lv(ps[1]), Lv(ps[2], 6) };
+        Db.Save(lv);
+        Db.Save(Pp(lv[0]), Pp(lv[1], 2), Pp(lv[2]));
+        string updated(string[] r, int type = 0) => Codes(_da.GetProductsUpdatedByPromotionDateUpdate(r[0], r[1], r[2], r[3],
+            r[4], r[5], r[6], r[7], D0, D1, D0, D1, type, 5, false, D, D));
+
+        Assert.Equal(new[] { "A", "", "A" }, new[] { updated(R()), updated(R(0, "B")), updated(R(), _type) });
+    }
+
+    [Fact]
     public void GetProductLabelsFollowRangesTypeAndPricingLevel()
     {
         var ps = Range();
