@@ -97,6 +97,131 @@ CREATE TABLE ProductTransaction (
 
 -- ==== Fixed assets ====
 
+CREATE TABLE FixedAssetType (
+  FixedAssetTypeID INT AUTO_INCREMENT PRIMARY KEY,
+  Description VARCHAR(200),
+  FixedAssetTypeGLCodeID INT,
+  IsActive TINYINT(1) NOT NULL,
+  IsDeleted TINYINT(1) NOT NULL
+);
+
+CREATE TABLE FixedAssetTypeDepreciation (
+  FixedAssetTypeDepreciationID INT AUTO_INCREMENT PRIMARY KEY,
+  FixedAssetTypeID INT NOT NULL,
+  LookupExternalID INT,
+  IsDeleted TINYINT(1) NOT NULL
+);
+
+CREATE TABLE FixedAssetLocation (
+  FixedAssetLocationID INT AUTO_INCREMENT PRIMARY KEY,
+  Description VARCHAR(200),
+  FixedAssetLocationGLCodeID INT,
+  IsActive TINYINT(1) NOT NULL,
+  IsDeleted TINYINT(1) NOT NULL
+);
+
+CREATE TABLE FixedAssetTypeLoc (
+  FixedAssetTypeLocID INT AUTO_INCREMENT PRIMARY KEY,
+  FixedAssetTypeID INT NOT NULL,
+  FixedAssetLocationID INT NOT NULL,
+  IsActive TINYINT(1) NOT NULL,
+  IsDeleted TINYINT(1) NOT NULL
+);
+
+CREATE TABLE FixedAssetGroup (
+  FixedAssetGroupID INT AUTO_INCREMENT PRIMARY KEY,
+  GroupName VARCHAR(100),
+  IsActive TINYINT(1) NOT NULL,
+  IsDeleted TINYINT(1) NOT NULL
+);
+
+CREATE TABLE FixedAsset (
+  AssetID INT AUTO_INCREMENT PRIMARY KEY,
+  AssetCode VARCHAR(50),
+  SerialNumber VARCHAR(100),
+  AssetTypeID INT NOT NULL,
+  AssetLocationID INT NOT NULL,
+  PurchaseDate DATETIME NOT NULL,
+  SoldDate DATETIME NOT NULL,
+  HasFinYearRollover TINYINT(1) NOT NULL,
+  IsActive TINYINT(1) NOT NULL,
+  IsDeleted TINYINT(1) NOT NULL
+);
+
+CREATE TABLE AssetDepreciation (
+  AssetDepreciationID INT AUTO_INCREMENT PRIMARY KEY,
+  DepreciationID INT,
+  IsDeleted TINYINT(1) NOT NULL
+);
+
+CREATE TABLE FixedAssetTransaction (
+  FixedAssetTransactionID INT AUTO_INCREMENT PRIMARY KEY,
+  EntityID INT NOT NULL,
+  TransactionType INT NOT NULL,
+  LookupExternalID INT NOT NULL,
+  TransactionDate DATETIME NOT NULL,
+  AuditNum INT NOT NULL,
+  IsActive TINYINT(1) NOT NULL,
+  IsDeleted TINYINT(1) NOT NULL
+);
+
+CREATE TABLE FixedAssetJournal (
+  JournalID INT AUTO_INCREMENT PRIMARY KEY,
+  AuditNum INT NOT NULL,
+  ExportID INT NOT NULL
+);
+
+CREATE TABLE FixedAssetJournalExport (
+  JournalExportID INT AUTO_INCREMENT PRIMARY KEY
+);
+
+CREATE TABLE FixedAssetReconciliation (
+  FixedAssetReconciliationID INT AUTO_INCREMENT PRIMARY KEY,
+  CommittedDate DATETIME NOT NULL
+);
+
+CREATE TABLE FixedAssetRecUser (
+  FixedAssetRecUserID INT AUTO_INCREMENT PRIMARY KEY,
+  FixedAssetReconciliationID INT,
+  FixedAssetLocationID INT,
+  StaffMemberID INT,
+  IsActive TINYINT(1) NOT NULL,
+  IsDeleted TINYINT(1) NOT NULL
+);
+
+CREATE TABLE FixedAssetRecAsset (
+  FixedAssetRecAssetID INT AUTO_INCREMENT PRIMARY KEY,
+  FixedAssetReconciliationID INT,
+  EnteredLocationID INT,
+  AssetID INT,
+  IsActive TINYINT(1) NOT NULL,
+  IsDeleted TINYINT(1) NOT NULL
+);
+
+-- FixedAssetSearch(ViewDefID, IncludeActive, IncludeInactive, IncludeSold): AssetID and the view's
+-- fields (the ViewDefField names that are real FixedAsset columns) of the undeleted assets whose id
+-- is not 0, the active ones when IncludeActive and the inactive ones when IncludeInactive, only the
+-- unsold ones (SoldDate = 1900-01-01, GlobalConstants.MinimumDate) unless IncludeSold.
+DELIMITER //
+CREATE PROCEDURE FixedAssetSearch(IN inViewDefID INT, IN inIncludeActive TINYINT(1),
+                                  IN inIncludeInactive TINYINT(1), IN inIncludeSold TINYINT(1))
+BEGIN
+  SELECT GROUP_CONCAT(CONCAT(', `', c.COLUMN_NAME, '`') ORDER BY f.ViewDefFieldID SEPARATOR '')
+    INTO @faFields
+    FROM ViewDefField f
+    JOIN information_schema.COLUMNS c
+      ON c.TABLE_SCHEMA = DATABASE() AND c.TABLE_NAME = 'FixedAsset' AND c.COLUMN_NAME = f.FieldName
+   WHERE f.ViewDefID = inViewDefID AND c.COLUMN_NAME <> 'AssetID';
+  SET @faSql = CONCAT('SELECT AssetID', IFNULL(@faFields, ''),
+                      ' FROM FixedAsset WHERE IsDeleted = 0 AND AssetID <> 0',
+                      ' AND ((IsActive = 1 AND ?) OR (IsActive = 0 AND ?))',
+                      ' AND (? OR SoldDate = ?)');
+  PREPARE faSearch FROM @faSql;
+  EXECUTE faSearch USING inIncludeActive, inIncludeInactive, inIncludeSold, '1900-01-01 00:00:00';
+  DEALLOCATE PREPARE faSearch;
+END //
+DELIMITER ;
+
 -- ==== Admin, import and export ====
 
 -- ==== Audit ====
