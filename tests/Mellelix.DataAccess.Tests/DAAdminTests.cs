@@ -1,5 +1,7 @@
 using System;
 using System.Data;
+using System.Linq;
+using Mellelix.DataObjects.FixedAsset;
 using Xunit;
 
 namespace Mellelix.DataAccess.Tests
@@ -49,6 +51,35 @@ namespace Mellelix.DataAccess.Tests
 
             Assert.Equal(2, table.Rows.Count);
             Assert.Equal("b", table.Rows[1]["Username"]);
+        }
+
+        [Fact]
+        public void PurgeFixedAssetAllFlagsEveryAssetButIdZero()
+        {
+            Db.Clear("FixedAsset");
+            Db.Exec("INSERT INTO FixedAsset VALUES (0, '', '', 1, 1, NOW(), NOW(), 0, 1, 0), (NULL, '', '', 1, 1, NOW(), NOW(), 0, 1, 0)");
+
+            _admin.PurgeFixedAssetAll();
+
+            Assert.Equal("0,1", Db.Exec("SELECT GROUP_CONCAT(IsDeleted ORDER BY AssetID) FROM FixedAsset"));
+        }
+
+        [Fact]
+        public void PurgeFixedAssetValuesDeletesAllFourSetsOrNothing()
+        {
+            var tables = new[] { "FixedAssetJournal", "FixedAssetJournalExport", "FixedAssetTransaction", "AssetDepreciation" };
+            Db.Clear(tables);
+            Db.Save(new DOFixedAssetJournal(), new DOFixedAssetJournalExport(),
+                    new DOFixedAssetTransaction { TransactionDate = DateTime.Today }, new DOAssetDepreciation());
+            Func<long> rows = () => tables.Sum(t => Convert.ToInt64(Db.Exec("SELECT COUNT(*) FROM " + t)));
+
+            Db.Exec("CREATE TRIGGER PurgeFails BEFORE DELETE ON AssetDepreciation FOR EACH ROW SIGNAL SQLSTATE '45000'");
+            try { Assert.False(_admin.PurgeFixedAssetValues()); }
+            finally { Db.Exec("DROP TRIGGER PurgeFails"); }
+            Assert.Equal(4L, rows());
+
+            Assert.True(_admin.PurgeFixedAssetValues());
+            Assert.Equal(0L, rows());
         }
     }
 }
