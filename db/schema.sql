@@ -19,6 +19,66 @@ CREATE TABLE ContactDetail (
   EmailBusiness VARCHAR(100), Fax VARCHAR(50)
 );
 
+CREATE TABLE SecurityRight (
+  SecurityRightID INT AUTO_INCREMENT PRIMARY KEY,
+  IsActive TINYINT(1) NOT NULL,
+  IsDeleted TINYINT(1) NOT NULL
+);
+
+CREATE TABLE UserRight (
+  UserRightID INT AUTO_INCREMENT PRIMARY KEY,
+  UserID INT NOT NULL,
+  IsActive TINYINT(1) NOT NULL,
+  IsDeleted TINYINT(1) NOT NULL
+);
+
+CREATE TABLE SecurityGroup (
+  SecurityGroupID INT AUTO_INCREMENT PRIMARY KEY,
+  IsActive TINYINT(1) NOT NULL,
+  IsDeleted TINYINT(1) NOT NULL
+);
+
+CREATE TABLE GroupRight (
+  GroupRightID INT AUTO_INCREMENT PRIMARY KEY,
+  SecurityGroupID INT NOT NULL,
+  IsActive TINYINT(1) NOT NULL,
+  IsDeleted TINYINT(1) NOT NULL
+);
+
+CREATE TABLE UserGroup (
+  UserGroupID INT AUTO_INCREMENT PRIMARY KEY,
+  UserID INT NOT NULL,
+  SecurityGroupID INT NOT NULL,
+  IsActive TINYINT(1) NOT NULL,
+  IsDeleted TINYINT(1) NOT NULL
+);
+
+CREATE TABLE DefaultPreference (
+  DefaultPreferenceID INT AUTO_INCREMENT PRIMARY KEY,
+  IsActive TINYINT(1) NOT NULL,
+  IsDeleted TINYINT(1) NOT NULL
+);
+
+CREATE TABLE UserPreference (
+  UserPreferenceID INT AUTO_INCREMENT PRIMARY KEY,
+  UserID INT NOT NULL,
+  IsActive TINYINT(1) NOT NULL,
+  IsDeleted TINYINT(1) NOT NULL
+);
+
+CREATE TABLE ApplicationSetting (
+  ApplicationSettingID INT AUTO_INCREMENT PRIMARY KEY,
+  Constant VARCHAR(100),
+  IsActive TINYINT(1) NOT NULL,
+  IsDeleted TINYINT(1) NOT NULL
+);
+
+CREATE TABLE Licence (
+  LicenceID INT AUTO_INCREMENT PRIMARY KEY,
+  IsActive TINYINT(1) NOT NULL,
+  IsDeleted TINYINT(1) NOT NULL
+);
+
 -- ==== Staff ====
 
 CREATE TABLE StaffMember (
@@ -29,6 +89,37 @@ CREATE TABLE StaffMember (
   IsActive TINYINT(1) NOT NULL,
   IsDeleted TINYINT(1) NOT NULL
 );
+
+CREATE TABLE StaffEmergencyContact (
+  StaffEmergencyContactID INT AUTO_INCREMENT PRIMARY KEY,
+  StaffMemberID INT NOT NULL,
+  IsActive TINYINT(1) NOT NULL,
+  IsDeleted TINYINT(1) NOT NULL
+);
+
+CREATE TABLE StaffMemberBudget (
+  StaffMemberBudgetID INT AUTO_INCREMENT PRIMARY KEY,
+  StaffMemberID INT NOT NULL,
+  FinancialYearStart DATETIME NOT NULL
+);
+
+-- StaffSearch: StaffMemberID and the columns of StaffMember that view pViewDefID lists in
+-- ViewDefField, of the undeleted staff members other than 0, active and/or inactive as asked.
+DELIMITER //
+CREATE PROCEDURE StaffSearch(IN pViewDefID INT, IN pIncludeActive TINYINT(1), IN pIncludeInactive TINYINT(1))
+BEGIN
+  SELECT GROUP_CONCAT(CONCAT(', `', c.COLUMN_NAME, '`') ORDER BY v.ViewDefFieldID SEPARATOR '') INTO @cols
+    FROM ViewDefField v
+    JOIN information_schema.COLUMNS c ON c.TABLE_SCHEMA = DATABASE() AND c.TABLE_NAME = 'StaffMember'
+     AND c.COLUMN_NAME = v.FieldName AND c.COLUMN_NAME <> 'StaffMemberID'
+   WHERE v.ViewDefID = pViewDefID;
+  SET @sql = CONCAT('SELECT StaffMemberID', IFNULL(@cols, ''), ' FROM StaffMember WHERE IsDeleted = 0',
+    ' AND StaffMemberID <> 0 AND ((IsActive = 1 AND ?) OR (IsActive = 0 AND ?))');
+  PREPARE stmt FROM @sql;
+  EXECUTE stmt USING pIncludeActive, pIncludeInactive;
+  DEALLOCATE PREPARE stmt;
+END //
+DELIMITER ;
 
 -- ==== Lookups ====
 
@@ -47,6 +138,20 @@ CREATE TABLE NoteValue (
   NoteValueID INT AUTO_INCREMENT PRIMARY KEY,
   EntityID INT NOT NULL,
   Entity INT NOT NULL,
+  IsActive TINYINT(1) NOT NULL,
+  IsDeleted TINYINT(1) NOT NULL
+);
+
+CREATE TABLE LookupInternal (
+  LookupInternalID INT AUTO_INCREMENT PRIMARY KEY,
+  Collection INT NOT NULL,
+  Description VARCHAR(200),
+  IsActive TINYINT(1) NOT NULL,
+  IsDeleted TINYINT(1) NOT NULL
+);
+
+CREATE TABLE Country (
+  CountryID INT AUTO_INCREMENT PRIMARY KEY,
   IsActive TINYINT(1) NOT NULL,
   IsDeleted TINYINT(1) NOT NULL
 );

@@ -50,5 +50,18 @@ namespace Mellelix.DataAccess.Tests
             Assert.Equal(2, table.Rows.Count);
             Assert.Equal("b", table.Rows[1]["Username"]);
         }
+
+        [Fact]
+        public void PurgeStaffMemberFlagsStaffAndUsersAboveTenAsDeleted()
+        {
+            Db.Clear("StaffMember");
+            Db.Exec("INSERT INTO StaffMember (StaffMemberID, StaffCode, UserID, DepartmentID, IsActive, IsDeleted) VALUES (10,'a',0,0,1,0),(11,'b',0,0,1,0);" +
+                    "INSERT INTO `User` (UserID, Username, IsActive, IsDeleted) VALUES (10,'a',1,0),(11,'b',1,0)");
+
+            _admin.PurgeStaffMember();
+
+            Assert.Equal("0,1/0,1", Db.Exec("SELECT CONCAT((SELECT GROUP_CONCAT(IsDeleted ORDER BY StaffMemberID) FROM StaffMember), '/', " +
+                                            "(SELECT GROUP_CONCAT(IsDeleted ORDER BY UserID) FROM `User`))"));
+        }
     }
 }
