@@ -108,16 +108,10 @@ CREATE TABLE StaffMemberBudget (
 DELIMITER //
 CREATE PROCEDURE StaffSearch(IN pViewDefID INT, IN pIncludeActive TINYINT(1), IN pIncludeInactive TINYINT(1))
 BEGIN
-  SELECT GROUP_CONCAT(CONCAT(', `', c.COLUMN_NAME, '`') ORDER BY v.ViewDefFieldID SEPARATOR '') INTO @cols
-    FROM ViewDefField v
-    JOIN information_schema.COLUMNS c ON c.TABLE_SCHEMA = DATABASE() AND c.TABLE_NAME = 'StaffMember'
-     AND c.COLUMN_NAME = v.FieldName AND c.COLUMN_NAME <> 'StaffMemberID'
-   WHERE v.ViewDefID = pViewDefID;
-  SET @sql = CONCAT('SELECT StaffMemberID', IFNULL(@cols, ''), ' FROM StaffMember WHERE IsDeleted = 0',
-    ' AND StaffMemberID <> 0 AND ((IsActive = 1 AND ?) OR (IsActive = 0 AND ?))');
-  PREPARE stmt FROM @sql;
-  EXECUTE stmt USING pIncludeActive, pIncludeInactive;
-  DEALLOCATE PREPARE stmt;
+  CALL ViewDefSelect(pViewDefID, 'StaffMember', 'StaffMemberID');
+  PREPARE StaffSearchStmt FROM @ViewDefSelect;
+  EXECUTE StaffSearchStmt USING pIncludeActive, pIncludeInactive;
+  DEALLOCATE PREPARE StaffSearchStmt;
 END //
 DELIMITER ;
 
@@ -163,6 +157,24 @@ CREATE TABLE ViewDefField (
   ViewDefID INT NOT NULL,
   FieldName VARCHAR(100) NOT NULL
 );
+
+-- Sets @ViewDefSelect to the start of a search over a table: its key and the view's fields (the
+-- ViewDefField names that are real columns of the table, in their order), of the undeleted rows
+-- whose key is not 0, the active ones when the first placeholder is true and the inactive ones
+-- when the second is. The search procedures add their own conditions and run it.
+DELIMITER //
+CREATE PROCEDURE ViewDefSelect(IN pViewDefID INT, IN pTable VARCHAR(64), IN pKey VARCHAR(64))
+BEGIN
+  SET @ViewDefFields = NULL;
+  SELECT GROUP_CONCAT(CONCAT(', `', c.COLUMN_NAME, '`') ORDER BY v.ViewDefFieldID SEPARATOR '') INTO @ViewDefFields
+    FROM ViewDefField v
+    JOIN information_schema.COLUMNS c ON c.TABLE_SCHEMA = DATABASE() AND c.TABLE_NAME = pTable
+     AND c.COLUMN_NAME = v.FieldName AND c.COLUMN_NAME <> pKey
+   WHERE v.ViewDefID = pViewDefID;
+  SET @ViewDefSelect = CONCAT('SELECT ', pKey, IFNULL(@ViewDefFields, ''), ' FROM ', pTable,
+    ' WHERE IsDeleted = 0 AND ', pKey, ' <> 0 AND ((IsActive = 1 AND ?) OR (IsActive = 0 AND ?))');
+END //
+DELIMITER ;
 
 -- ==== Products ====
 
@@ -271,17 +283,8 @@ CREATE TABLE ProductStocktakeAudit (
 DELIMITER //
 CREATE PROCEDURE ProductSearch(IN pViewDefID INT, IN pIncludeActive TINYINT(1), IN pIncludeInactive TINYINT(1))
 BEGIN
-  SET @ProductSearchFields = NULL;
-  SELECT GROUP_CONCAT(CONCAT(', `', c.COLUMN_NAME, '`') ORDER BY f.ViewDefFieldID SEPARATOR '')
-    INTO @ProductSearchFields
-    FROM ViewDefField f
-    JOIN information_schema.COLUMNS c
-      ON c.TABLE_SCHEMA = DATABASE() AND c.TABLE_NAME = 'Product' AND c.COLUMN_NAME = f.FieldName
-   WHERE f.ViewDefID = pViewDefID AND c.COLUMN_NAME <> 'ProductID';
-  SET @ProductSearchSql = CONCAT('SELECT ProductID', IFNULL(@ProductSearchFields, ''),
-    ' FROM Product WHERE IsDeleted = 0 AND ProductID <> 0',
-    ' AND ((IsActive = 1 AND ?) OR (IsActive = 0 AND ?))');
-  PREPARE ProductSearchStmt FROM @ProductSearchSql;
+  CALL ViewDefSelect(pViewDefID, 'Product', 'ProductID');
+  PREPARE ProductSearchStmt FROM @ViewDefSelect;
   EXECUTE ProductSearchStmt USING pIncludeActive, pIncludeInactive;
   DEALLOCATE PREPARE ProductSearchStmt;
 END //
@@ -498,22 +501,14 @@ CREATE TABLE FixedAssetRecAsset (
 -- is not 0, the active ones when IncludeActive and the inactive ones when IncludeInactive, only the
 -- unsold ones (SoldDate = 1900-01-01, GlobalConstants.MinimumDate) unless IncludeSold.
 DELIMITER //
-CREATE PROCEDURE FixedAssetSearch(IN inViewDefID INT, IN inIncludeActive TINYINT(1),
-                                  IN inIncludeInactive TINYINT(1), IN inIncludeSold TINYINT(1))
+CREATE PROCEDURE FixedAssetSearch(IN pViewDefID INT, IN pIncludeActive TINYINT(1),
+                                  IN pIncludeInactive TINYINT(1), IN pIncludeSold TINYINT(1))
 BEGIN
-  SELECT GROUP_CONCAT(CONCAT(', `', c.COLUMN_NAME, '`') ORDER BY f.ViewDefFieldID SEPARATOR '')
-    INTO @faFields
-    FROM ViewDefField f
-    JOIN information_schema.COLUMNS c
-      ON c.TABLE_SCHEMA = DATABASE() AND c.TABLE_NAME = 'FixedAsset' AND c.COLUMN_NAME = f.FieldName
-   WHERE f.ViewDefID = inViewDefID AND c.COLUMN_NAME <> 'AssetID';
-  SET @faSql = CONCAT('SELECT AssetID', IFNULL(@faFields, ''),
-                      ' FROM FixedAsset WHERE IsDeleted = 0 AND AssetID <> 0',
-                      ' AND ((IsActive = 1 AND ?) OR (IsActive = 0 AND ?))',
-                      ' AND (? OR SoldDate = ?)');
-  PREPARE faSearch FROM @faSql;
-  EXECUTE faSearch USING inIncludeActive, inIncludeInactive, inIncludeSold, '1900-01-01 00:00:00';
-  DEALLOCATE PREPARE faSearch;
+  CALL ViewDefSelect(pViewDefID, 'FixedAsset', 'AssetID');
+  SET @FixedAssetSearchSql = CONCAT(@ViewDefSelect, ' AND (? OR SoldDate = ?)');
+  PREPARE FixedAssetSearchStmt FROM @FixedAssetSearchSql;
+  EXECUTE FixedAssetSearchStmt USING pIncludeActive, pIncludeInactive, pIncludeSold, '1900-01-01';
+  DEALLOCATE PREPARE FixedAssetSearchStmt;
 END //
 DELIMITER ;
 
