@@ -99,7 +99,123 @@ CREATE TABLE ProductTransaction (
 
 -- ==== Admin, import and export ====
 
+CREATE TABLE AdminBackupSchedule (
+  AdminBackupScheduleID INT AUTO_INCREMENT PRIMARY KEY,
+  IsSystem TINYINT(1) NOT NULL,
+  IsActive TINYINT(1) NOT NULL,
+  IsDeleted TINYINT(1) NOT NULL
+);
+
+CREATE TABLE ImportExportRoutine (
+  ImportExportRoutineID INT AUTO_INCREMENT PRIMARY KEY,
+  RoutineType INT NOT NULL,
+  IsActive TINYINT(1) NOT NULL,
+  IsDeleted TINYINT(1) NOT NULL
+);
+
+CREATE TABLE ImportExportField (
+  ImportExportFieldID INT AUTO_INCREMENT PRIMARY KEY,
+  FieldType INT NOT NULL,
+  RoutineDataTypeID INT NOT NULL,
+  AllowDuplicates TINYINT(1) NOT NULL,
+  FieldDisplayName VARCHAR(100),
+  IsRequired TINYINT(1) NOT NULL,
+  ObjectPropertyName VARCHAR(100),
+  CustomFieldID INT NOT NULL,
+  IsActive TINYINT(1) NOT NULL,
+  IsDeleted TINYINT(1) NOT NULL
+);
+
+CREATE TABLE ImportExportRoutineParameter (
+  ImportExportRoutineParameterID INT AUTO_INCREMENT PRIMARY KEY,
+  ImportExportRoutineID INT NOT NULL,
+  IsActive TINYINT(1) NOT NULL,
+  IsDeleted TINYINT(1) NOT NULL
+);
+
+CREATE TABLE ImportExportParameter (
+  ImportExportParameterID INT AUTO_INCREMENT PRIMARY KEY,
+  RoutineDataTypeID INT NOT NULL,
+  IsActive TINYINT(1) NOT NULL,
+  IsDeleted TINYINT(1) NOT NULL
+);
+
 -- ==== Audit ====
 
+CREATE TABLE EventLog (
+  EventLogID INT AUTO_INCREMENT PRIMARY KEY,
+  CreatedDate DATETIME NOT NULL,
+  IsActive TINYINT(1) NOT NULL,
+  IsDeleted TINYINT(1) NOT NULL
+);
+
+CREATE TABLE AuditChange (
+  AuditChangeID INT AUTO_INCREMENT PRIMARY KEY,
+  Entity INT NOT NULL,
+  EntityID INT NOT NULL,
+  AuditKey INT NOT NULL,
+  IsActive TINYINT(1) NOT NULL,
+  IsDeleted TINYINT(1) NOT NULL
+);
+
 -- ==== Common and reporting ====
+
+CREATE TABLE Email (
+  EmailID INT AUTO_INCREMENT PRIMARY KEY,
+  SentDate DATETIME NOT NULL,
+  IsActive TINYINT(1) NOT NULL,
+  IsDeleted TINYINT(1) NOT NULL
+);
+
+CREATE TABLE LabelQuantity (
+  LabelQuantityID INT AUTO_INCREMENT PRIMARY KEY,
+  MellelixEntity INT NOT NULL,
+  IsActive TINYINT(1) NOT NULL,
+  IsDeleted TINYINT(1) NOT NULL
+);
+
+CREATE TABLE TemplateField (
+  TemplateFieldID INT AUTO_INCREMENT PRIMARY KEY,
+  TemplateType INT NOT NULL,
+  IsDeleted TINYINT(1) NOT NULL
+);
+
+CREATE TABLE Report (
+  ReportID INT AUTO_INCREMENT PRIMARY KEY,
+  FileName VARCHAR(200),
+  DefaultTitle VARCHAR(200),
+  DisplayName VARCHAR(200),
+  DefaultFooter VARCHAR(200),
+  ReportType INT NOT NULL,
+  DisplayOrder INT NOT NULL,
+  IsActive TINYINT(1) NOT NULL,
+  IsDeleted TINYINT(1) NOT NULL
+);
+
+CREATE TABLE ParameterSet (
+  ParameterSetID INT AUTO_INCREMENT PRIMARY KEY,
+  ReportID INT NOT NULL,
+  UserID INT NOT NULL,
+  IsActive TINYINT(1) NOT NULL,
+  IsDeleted TINYINT(1) NOT NULL
+);
+
+CREATE TABLE CustomReport (
+  CustomReportID INT AUTO_INCREMENT PRIMARY KEY,
+  ParentReportID INT,
+  IsActive TINYINT(1) NOT NULL,
+  IsDeleted TINYINT(1) NOT NULL
+);
+
+-- The active, undeleted reports of the type for which the user has saved active, undeleted
+-- parameter sets, most sets first, at most MaxResult.
+CREATE PROCEDURE GetFavouriteReports(IN pReportType INT, IN pUserID INT, IN pMaxResult INT)
+  SELECT r.ReportID, r.FileName, r.DisplayName
+  FROM Report r
+  JOIN ParameterSet p ON p.ReportID = r.ReportID
+  WHERE r.ReportType = pReportType AND r.IsActive = 1 AND r.IsDeleted = 0
+    AND p.UserID = pUserID AND p.IsActive = 1 AND p.IsDeleted = 0
+  GROUP BY r.ReportID, r.FileName, r.DisplayName
+  ORDER BY COUNT(*) DESC, r.ReportID
+  LIMIT pMaxResult;
 
