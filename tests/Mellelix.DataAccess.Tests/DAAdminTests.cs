@@ -1,6 +1,11 @@
 using System;
 using System.Data;
+using System.Linq;
+using Mellelix.CommonUtilities;
+using Mellelix.DataObjects.ImportExport;
+using NHibernate;
 using Xunit;
+using static Mellelix.CommonUtilities.ImportExportType;
 
 namespace Mellelix.DataAccess.Tests
 {
@@ -49,6 +54,58 @@ namespace Mellelix.DataAccess.Tests
 
             Assert.Equal(2, table.Rows.Count);
             Assert.Equal("b", table.Rows[1]["Username"]);
+        }
+
+        private static DOImportExportField Field(string name, bool dup = false, bool req = false, ImportExportType t = Import, int data = 3, bool a = true, bool d = false) =>
+            new DOImportExportField { FieldDisplayName = name, ObjectPropertyName = name, CustomFieldID = name[0], AllowDuplicates = dup, IsRequired = req,
+                FieldType = t, RoutineDataTypeID = data, IsActive = a, IsDeleted = d };
+
+        [Fact]
+        public void BackupSchedulesByUserLeaveOutSystemOnes()
+        {
+            Db.Clear("AdminBackupSchedule");
+            Db.Exec("INSERT INTO AdminBackupSchedule (IsSystem, IsActive, IsDeleted) VALUES (0, 1, 0), (1, 1, 0), (0, 0, 0), (0, 1, 1)");
+            Assert.Equal(2, _admin.GetBackupScheduleAll().Count);
+            Assert.False(_admin.GetBackupSchedulesByUser().Single().IsSystem);
+        }
+
+        [Fact]
+        public void RoutinesAndParametersAreTheActiveUndeletedOnes()
+        {
+            Db.Clear("ImportExportRoutine", "ImportExportRoutineParameter", "ImportExportParameter");
+            Db.Exec("INSERT INTO ImportExportRoutine VALUES (1, @p0, 1, 0), (2, @p1, 1, 0), (3, @p0, 0, 0), (4, @p0, 1, 1);" +
+                    "INSERT INTO ImportExportRoutineParameter VALUES (0, 1, 1, 0), (NULL, 1, 1, 0), (NULL, 1, 0, 0), (NULL, 1, 1, 1), (NULL, 2, 1, 0);" +
+                    "INSERT INTO ImportExportParameter VALUES (NULL, 3, 1, 0), (NULL, 4, 1, 0), (NULL, 3, 0, 0), (NULL, 3, 1, 1)", Import, Export);
+
+            Assert.Equal(Export, _admin.GetImportExportRoutineByID(2).RoutineType);
+            Assert.Null(_admin.GetImportExportRoutineByID(3) ?? _admin.GetImportExportRoutineByID(4));
+            Assert.Equal(1, _admin.GetImportExportRoutines(Import).Single().ImportExportRoutineID);
+            Assert.NotEqual(0, _admin.GetImportExportRoutineParameters(1).Single().ImportExportRoutineParameterID);
+            Assert.Equal(3, _admin.GetImportExportAvailableParameters(3).Single().RoutineDataTypeID);
+        }
+
+        [Fact]
+        public void FieldsComeInOrderAndLookupsIgnoreTheFlags()
+        {
+            Db.Clear("ImportExportField");
+            Db.Save(Field("b"), Field("a", req: true), Field("a"), Field("z", dup: true), Field("bb"), Field("c", t: Export), Field("d", data: 4), Field("e", a: false), Field("f", d: true));
+            var fields = _admin.GetImportExportAvailableFields(Import, 3);
+            Assert.Equal(new[] { "z", "a", "a", "b", "bb" }, fields.Select(f => f.FieldDisplayName));
+            Assert.True(fields[2].IsRequired);
+            Assert.False(_admin.GetImportExportFieldByObjectName("e", 3).IsActive);
+            Assert.True(_admin.GetImportExportFieldByCustomFieldID('f', 3).IsDeleted);
+            Assert.Null(_admin.GetImportExportFieldByObjectName("d", 3) ?? _admin.GetImportExportFieldByCustomFieldID('d', 3));
+            Assert.Throws<NonUniqueResultException>(() => _admin.GetImportExportFieldByCustomFieldID('b', 3));
+        }
+
+        [Fact]
+        public void DeleteImportExportRoutineRemovesItsRow()
+        {
+            Db.Clear("ImportExportRoutine");
+            var routines = new[] { new DOImportExportRoutine(), new DOImportExportRoutine() };
+            Db.Save(routines);
+            _admin.DeleteImportExportRoutine(routines[0]);
+            Assert.Equal(routines[1].ImportExportRoutineID.ToString(), Db.Exec("SELECT GROUP_CONCAT(ImportExportRoutineID) FROM ImportExportRoutine"));
         }
     }
 }

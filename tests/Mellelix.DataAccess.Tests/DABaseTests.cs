@@ -2,6 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
+using System.Linq;
+using System.Linq.Expressions;
+using Mellelix.DataObjects;
+using NHibernate.Criterion;
 using Xunit;
 
 namespace Mellelix.DataAccess.Tests
@@ -75,6 +79,41 @@ namespace Mellelix.DataAccess.Tests
             Assert.ThrowsAny<Exception>(() => da.Missing());
             Assert.Equal(ConnectionState.Closed, da.GetSqlConnection().State);
             Assert.Empty(da.UsersNamed("ann").Rows);
+        }
+
+        private static readonly DASecurity Da = new DASecurity(Db.ConnectionString);
+
+        private static List<Expression<Func<DOUser, bool>>> Where(params Expression<Func<DOUser, bool>>[] e) => e.ToList();
+
+        private static DOUser U(string name, bool active = true) => new DOUser { Username = name, IsActive = active };
+
+        [Fact]
+        public void GetListAndGetSingleOrDefaultWorkInEitherSession()
+        {
+            Db.Save(U("ann"), U("amy", false), U("bob"));
+            Assert.Equal(3, Da.GetList(Where()).Count);
+            Assert.Equal("ann", Da.GetList(Where(u => u.IsActive, u => u.Username.StartsWith("a"))).Single().Username);
+            Assert.Equal("bob", Da.GetSingleOrDefault(Where(u => u.Username == "bob")).Username);
+            Assert.Null(Da.GetSingleOrDefault(Where(u => u.Username == "eve")));
+            Assert.Throws<InvalidOperationException>(() => Da.GetSingleOrDefault(Where(u => u.IsActive)));
+            using (var session = Da.OpenSession())
+            {
+                var users = Da.GetList(Where(u => u.Username.StartsWith("a")), session);
+                Assert.True(users.Count == 2 && users.All(session.Contains));
+                Assert.Same(users[1], Da.GetSingleOrDefault(Where(u => u.UserID == users[1].UserID), session));
+            }
+        }
+
+        [Fact]
+        public void GetByCriteriaGivesThePageAndCountsEveryMatch()
+        {
+            Db.Save(U("ann"), U("amy", false), U("bob"));
+            using (var session = Da.OpenSession())
+            {
+                var criteria = session.CreateCriteria<DOUser>().Add(Restrictions.Eq("IsActive", true)).AddOrder(Order.Asc("Username"));
+                Assert.Equal("bob", Da.GetByCriteria<DOUser>(criteria, 1, 1, out long total).Single().Username);
+                Assert.Equal((2L, 2), (total, criteria.List().Count));
+            }
         }
     }
 }
