@@ -21,9 +21,6 @@ namespace Mellelix.DataAccess.Tests
                 "CustomerInvoice", "CustomerProduct", "ContactDetail", "ProductTransaction", "Product", "ProductBarcode", "LookupExternal");
         }
 
-        private static string J<T>(IEnumerable<T> items, Func<T, string> key) =>
-            string.Join(",", items.Select(key).OrderBy(k => k, StringComparer.Ordinal));
-
         private static DOCustomer Cust(string code, bool act = true, bool del = false, int n = 1, int type = 1)
         {
             var c = new DOCustomer { CustomerCode = code, CustomerIDNatural = n.ToString(), CustomerGroupID = n, SalesRepID = n, MarketingTypeID = n,
@@ -67,7 +64,7 @@ namespace Mellelix.DataAccess.Tests
             Db.Exec("UPDATE Customer SET ContactDetailID = NULL WHERE CustomerCode = 'N'");
             ID0("Customer", "CustomerID", "CustomerCode = 'Z'");
 
-            Assert.Equal("A", J(_da.GetCustomersByRanges(true, true, 0, 0, null, null, 0, 0, 0), c => c.CustomerCode));
+            Assert.Equal("A", Db.Sorted(_da.GetCustomersByRanges(true, true, 0, 0, null, null, 0, 0, 0), c => c.CustomerCode));
         }
 
         [Fact]
@@ -75,7 +72,7 @@ namespace Mellelix.DataAccess.Tests
         {
             var a = Cust("A"); var b = Cust("B", false, n: 2, type: 2); var c = Cust("C", n: 3);
             string R(bool act = true, bool inact = true, int idF = 0, int idT = 0, string cF = null, string cT = null, int gF = 0, int gT = 0, int t = 0) =>
-                J(_da.GetCustomersByRanges(act, inact, idF, idT, cF, cT, gF, gT, t), x => x.CustomerCode);
+                Db.Sorted(_da.GetCustomersByRanges(act, inact, idF, idT, cF, cT, gF, gT, t), x => x.CustomerCode);
 
             Assert.Equal(new[] { "A,B,C", "B", "A,C", "A,C" }, new[] { R(), R(act: false), R(inact: false), R(false, false) });
             Assert.Equal(new[] { "B,C", "B,C", "B,C", "A,C", "A,B,C" },
@@ -96,7 +93,7 @@ namespace Mellelix.DataAccess.Tests
             Db.Exec("INSERT INTO CustomerDeliveryAddress (CustomerID, ContactDetailID) VALUES (@p0, @p1), (@p0, @p2)",
                     a.CustomerID, cds[2].ContactDetailID, cds[3].ContactDetailID);
 
-            Assert.Equal("A", J(_da.GetCustomersPaged(true, false, "ASON bob", 0, 10, out _), c => c.CustomerCode));
+            Assert.Equal("A", Db.Sorted(_da.GetCustomersPaged(true, false, "ASON bob", 0, 10, out _), c => c.CustomerCode));
         }
 
         [Fact]
@@ -104,7 +101,7 @@ namespace Mellelix.DataAccess.Tests
         {
             Cust("A"); Cust("B", false, n: 2); Cust("C", del: true); Cust("Z");
             ID0("Customer", "CustomerID", "CustomerCode = 'Z'");
-            string P(string f, bool act = true, bool inact = true) => J(_da.GetCustomersPaged(act, inact, f, 0, 10, out _), c => c.CustomerCode);
+            string P(string f, bool act = true, bool inact = true) => Db.Sorted(_da.GetCustomersPaged(act, inact, f, 0, 10, out _), c => c.CustomerCode);
 
             Assert.Equal(new[] { "A,B", "B", "A" }, new[] { P(null), P(" ", act: false), P(null, inact: false) });
             Assert.Equal(new[] { "B", "A", "" }, new[] { P("2"), P("a ason"), P("ason bson") });
@@ -158,7 +155,7 @@ namespace Mellelix.DataAccess.Tests
                     new DOCustomerQuote { Name = "n", QuoteStatusID = 1, IsActive = true });
             ID0("CustomerQuote", "QuoteID", "Name = 'z'");
             string Q(string f, int status = 0, bool act = true, bool inact = true) =>
-                J(_da.GetCustomerQuotesPagedByQuoteStatusID(act, inact, f, 0, 10, out _, status, D, D.AddDays(1)), q => q.Name);
+                Db.Sorted(_da.GetCustomerQuotesPagedByQuoteStatusID(act, inact, f, 0, 10, out _, status, D, D.AddDays(1)), q => q.Name);
 
             Assert.Equal(new[] { "a,b", "b", "a", "b" }, new[] { Q(null), Q(null, act: false), Q(null, inact: false), Q(null, 2) });
             Assert.Equal(new[] { "a", "b", "" }, new[] { Q("QA RA"), Q("ob"), Q("qa ob") });
@@ -169,7 +166,7 @@ namespace Mellelix.DataAccess.Tests
         {
             Db.Save(Inv("a", false, false), Inv("b", false, false, 2), Inv("c", false, false, d: D.AddDays(3)));
 
-            Assert.Equal("a", J(_da.GetCustomerInvoicesPaged(1, true, false, null, 0, 10, out _, D, D.AddDays(1), InvoiceStatusType.All), i => i.Name));
+            Assert.Equal("a", Db.Sorted(_da.GetCustomerInvoicesPaged(1, true, false, null, 0, 10, out _, D, D.AddDays(1), InvoiceStatusType.All), i => i.Name));
         }
 
         [Fact]
@@ -179,7 +176,7 @@ namespace Mellelix.DataAccess.Tests
                     Inv("x", true, false, del: true), Inv("y", true, false, act: false), Inv("z", true, false));
             ID0("CustomerInvoice", "InvoiceID", "Name = 'z'");
             string I(InvoiceStatusType st = InvoiceStatusType.All, int cust = 1, string f = null, bool inact = false) =>
-                J(_da.GetCustomerInvoicesPaged(cust, !inact, inact, f, 0, 10, out _, D, D, st), i => i.Name);
+                Db.Sorted(_da.GetCustomerInvoicesPaged(cust, !inact, inact, f, 0, 10, out _, D, D, st), i => i.Name);
 
             Assert.Equal(new[] { "s", "i,p", "h,p", "h,p,s", "h,i,p,s" }, Enum.GetValues<InvoiceStatusType>().Select(st => I(st)));
             Assert.Equal(new[] { "h,i,o,p,s", "y", "p", "s" }, new[] { I(cust: 0), I(inact: true), I(f: "TP np"), I(f: "rs") });
@@ -214,7 +211,7 @@ namespace Mellelix.DataAccess.Tests
             var p = Product("1", "111", "222");
             Db.Save(Line(p, "a", D.AddDays(1).AddHours(23)), Line(p, "b", D), Line(p, "c", D.AddDays(3)), Line(p, "d", D, 2));
 
-            Assert.Equal("a,b", J(_da.GetCustomerProductsPaged(1, D, D.AddDays(1), null, 0, 10, out _), l => l.InvoiceNumber));
+            Assert.Equal("a,b", Db.Sorted(_da.GetCustomerProductsPaged(1, D, D.AddDays(1), null, 0, 10, out _), l => l.InvoiceNumber));
         }
 
         [Fact]
@@ -222,7 +219,7 @@ namespace Mellelix.DataAccess.Tests
         {
             var p = Product("1", "111", "222"); var q = Product("2");
             Db.Save(Line(p, "#1", D), Line(q, "#2", D), Line(p, "#3", D, del: true), Line(p, "#4", D, act: false));
-            string F(string f) => J(_da.GetCustomerProductsPaged(1, D, D, f, 0, 10, out _), l => l.InvoiceNumber);
+            string F(string f) => Db.Sorted(_da.GetCustomerProductsPaged(1, D, D, f, 0, 10, out _), l => l.InvoiceNumber);
 
             Assert.Equal(new[] { "#1,#2", "#1", "#2", "#2", "#1", "#2", "#1" },
                 new[] { F(null), F("#1"), F("u#2"), F("ITEM2"), F("p1"), F("g2"), F("222 u#") });
@@ -234,7 +231,7 @@ namespace Mellelix.DataAccess.Tests
             Cust("A"); Cust("B", n: 2, type: 2); Cust("C", false, n: 3, type: 2); Cust("D", del: true); Cust("Z");
             ID0("Customer", "CustomerID", "CustomerCode = 'Z'");
             string L(string cF = "", string cT = Z, string nF = "", string nT = "999999999", int gF = 0, int gT = 0, int rF = 0, int rT = 0, int m = 0, int t = 0, bool inact = true) =>
-                J(_da.GetCustomerLabels(cF, cT, nF, nT, gF, gT, rF, rT, m, t, inact), c => c.CustomerCode);
+                Db.Sorted(_da.GetCustomerLabels(cF, cT, nF, nT, gF, gT, rF, rT, m, t, inact), c => c.CustomerCode);
 
             Assert.Equal(new[] { "A,B,C", "A,B", "B,C", "A,B", "B,C", "A,B", "B", "B,C" },
                 new[] { L(), L(inact: false), L("B"), L(cT: "B"), L(nF: "2", nT: "3"), L(rF: 1, rT: 2), L(m: 2), L(t: 2) });

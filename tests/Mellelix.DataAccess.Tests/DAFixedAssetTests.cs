@@ -29,7 +29,7 @@ namespace Mellelix.DataAccess.Tests
             bool active = true, bool deleted = false, int asset = 1) => new() { EntityID = asset, TransactionType = type,
             LookupExternalID = lookup, TransactionDate = D(day), AuditNum = audit, IsActive = active, IsDeleted = deleted };
 
-        private static string Codes(IEnumerable<DOFixedAsset> assets) => string.Join(",", assets.Select(a => a.AssetCode).OrderBy(c => c));
+        private static string Codes(IEnumerable<DOFixedAsset> assets) => Db.Sorted(assets, a => a.AssetCode);
 
         [Fact]
         public void TypesAndTheirDepreciations()

@@ -51,8 +51,7 @@ namespace Mellelix.DataAccess.Tests
             new DOProductPricingPromo { PricingLevelObjectResult = l, DateFrom = D.AddDays(from), DateTo = D, IsActive = active, IsDeleted = deleted };
 
         static string J<T>(IEnumerable<T> xs, Func<T, object> f) => string.Join(",", xs.Select(f));
-        static string S<T>(IEnumerable<T> xs, Func<T, object> f) => string.Join(",", xs.Select(x => f(x).ToString()).OrderBy(x => x));
-        static string Codes(IEnumerable<DOProduct> ps) => S(ps, p => p.ProductCode);
+        static string Codes(IEnumerable<DOProduct> ps) => Db.Sorted(ps, p => p.ProductCode);
 
         // Ranges code, barcode, group, sub-group (stocktake: code, group, sub-group, bin): blank to z but range i.
         static string[] R(int i = 0, string from = "", string to = null, string z = Z)
@@ -74,7 +73,7 @@ namespace Mellelix.DataAccess.Tests
             return ps;
         }
 
-        string Promos(string[] r, int type = 0, bool inactive = false) => S(_da.GetProductPromotionsForPromotionDateUpdate(r[0], r[1], r[2], r[3],
+        string Promos(string[] r, int type = 0, bool inactive = false) => Db.Sorted(_da.GetProductPromotionsForPromotionDateUpdate(r[0], r[1], r[2], r[3],
             r[4], r[5], r[6], r[7], D0, D1, D0, D1, type, 5, inactive, D, D), p => p.PricingLevelObjectResult.ProductObject.ProductCode);
 
         string Labels(string[] r, int type = 0, int level = 0, bool inactive = false) =>
@@ -94,7 +93,7 @@ namespace Mellelix.DataAccess.Tests
             var a = P("A", desc: "a");
             Db.Save(a, P("B", active: false), P("C", deleted: true));
             Zero();
-            string search(int v, bool act, bool inact) => S(_da.SearchProducts(v, act, inact), r => r.ProductCode + r.Description);
+            string search(int v, bool act, bool inact) => Db.Sorted(_da.SearchProducts(v, act, inact), r => r.ProductCode + r.Description);
 
             Assert.Equal(a.ProductID, _da.SearchProducts(1, true, false).Single().ProductID);
             Assert.Equal(new[] { "A", "B", "A,B", "", "a" },
@@ -160,8 +159,8 @@ namespace Mellelix.DataAccess.Tests
             Db.Save(ps);
             Db.Save(B(ps[0], "1"), B(ps[0], "2", false), B(ps[0], "3", deleted: true), B(ps[1], "4"));
 
-            Assert.Equal("1", S(_da.GetProductBarcodes(ps[0].ProductID, false), b => b.Barcode));
-            Assert.Equal("1,2", S(_da.GetProductBarcodes(ps[0].ProductID, true), b => b.Barcode));
+            Assert.Equal("1", Db.Sorted(_da.GetProductBarcodes(ps[0].ProductID, false), b => b.Barcode));
+            Assert.Equal("1,2", Db.Sorted(_da.GetProductBarcodes(ps[0].ProductID, true), b => b.Barcode));
         }
 
         [Fact]
@@ -185,7 +184,7 @@ namespace Mellelix.DataAccess.Tests
         {
             Db.Save(Tr(1, 1, 2), Tr(2, 2, 1), Tr(3, 1, 2, true), Tr(4, 1, 2, active: false), Tr(5, 1, 2, deleted: true));
             string get(int loc, bool from, bool min, bool act = true, bool del = false) =>
-                S(_da.GetProductSavedTransactions(act, del, loc, from, min), t => (t.TransactionDate - D).Days);
+                Db.Sorted(_da.GetProductSavedTransactions(act, del, loc, from, min), t => (t.TransactionDate - D).Days);
 
             Assert.Equal(new[] { "1,2,3", "1,3", "2", "1", "4", "5" }, new[] { get(0, true, true), get(1, true, false),
                 get(1, false, false), get(1, true, true), get(0, true, true, false), get(0, true, true, del: true) });
@@ -266,7 +265,7 @@ namespace Mellelix.DataAccess.Tests
             Db.Save(st, Stock(ps[0].ProductID, locs[0].ProductLocationID), Stock(ps[1].ProductID, locs[1].ProductLocationID));
             Db.Save(ps.Append(ps[0]).Append(ps[0]).Select((p, k) =>
                 new DOProductStocktakeSnapshot { ProductStocktakeID = st.ProductStocktakeID + k / 4, ProductObject = p, IsDeleted = k == 3 }).ToArray());
-            string get(DOProductStocktakeBatchPrefs p) => S(_da.GetProductStocktakeSnapshotsByStocktakeIDAndPrefs(st, p), x => x.ProductObject.ProductCode);
+            string get(DOProductStocktakeBatchPrefs p) => Db.Sorted(_da.GetProductStocktakeSnapshotsByStocktakeIDAndPrefs(st, p), x => x.ProductObject.ProductCode);
 
             Assert.Equal(new[] { "A,B,C", "A", "", "B", "B,C", "B,C", "B" }, new[] { get(Pf()), get(Pf(3, "B1", "B1")), get(Pf(3, "B2")),
                 get(Pf(2, "SB", "SB")), get(Pf(1, "GB")), get(Pf(0, "B")), get(Pf(type: -1)) });
@@ -282,7 +281,7 @@ namespace Mellelix.DataAccess.Tests
                 new DOProductStocktakeAudit { ProductStocktakeObject = st[s], ProductObject = ps[p], ClosedDate = D.AddDays(day), IsDeleted = del };
             Db.Save(au(0, 0, 0), au(1, 1, 1), au(0, 2, -1), au(0, 1, 2), au(0, 1, 0, true));
             string get(DOProductStocktakeBatchPrefs p, int loc) =>
-                S(_da.GetProductStocktakeAuditsByDateAndReportParameters(p, loc, D0, D1), x => x.ProductObject.ProductCode);
+                Db.Sorted(_da.GetProductStocktakeAuditsByDateAndReportParameters(p, loc, D0, D1), x => x.ProductObject.ProductCode);
 
             Assert.Equal(new[] { "A,B,C", "A,C", "B", "B,C", "B" }, new[] { get(Pf(), 0), get(Pf(), 1), get(Pf(2, "SB"), 0), get(Pf(1, "GB"), 0), get(Pf(type: -1), 0) });
         }

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using MySqlConnector;
 using Xunit;
 
@@ -55,5 +57,9 @@ namespace Mellelix.DataAccess.Tests
                 tran.Commit();
             }
         }
+
+        /// <summary>The keys of the items, sorted and joined with commas.</summary>
+        public static string Sorted<T>(IEnumerable<T> items, Func<T, object> key) =>
+            string.Join(",", items.Select(i => key(i).ToString()).OrderBy(k => k, StringComparer.Ordinal));
     }
 }
