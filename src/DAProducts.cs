@@ -401,7 +401,9 @@ namespace Mellelix.DataAccess {
                     .CreateAlias("PricingLevels", "pl")
                     .SetFetchMode("pl", FetchMode.Join)
                     .Add(Restrict.Eq("pl.LookupExternalID", pricingLevelLookupID))
+                    .Add(Restrict.Eq("pl.PricingLevelType", ProductPricingLevelType.Normal))
                      .CreateAlias("pl.PricingPromotions", "pp")
+                     .Add(Restrict.Eq("pp.IsDeleted", false))
                      .Add(Restrict.Between("pp.DateFrom", currentFromDateFrom, currentFromDateTo))
                      .Add(Restrict.Between("pp.DateTo", currentToDateFrom, currentToDateTo));
 
@@ -427,7 +429,7 @@ namespace Mellelix.DataAccess {
                        criteria.Add(Restrict.Eq("ProductTypeID", 0));
                    }
                    if (!includeInactive) {
-                       criteria.Add(Restrict.Eq("IsActive", true));
+                       criteria.Add(Restrict.Eq("pp.IsActive", true));
                    }
 
                    List<DOProduct> products = criteria.List<DOProduct>() as List<DOProduct>;
@@ -476,6 +478,9 @@ namespace Mellelix.DataAccess {
                 }
                 if (!includeInactive) {
                     criteria.Add(Restrict.Eq("IsActive", true));
+                }
+                if (!String.IsNullOrWhiteSpace(orderBy)) {
+                    criteria.AddOrder(Order.Asc(orderBy));
                 }
 
                 return (List<DOProduct>)criteria.List<DOProduct>();

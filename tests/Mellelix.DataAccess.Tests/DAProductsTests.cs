@@ -62,12 +62,12 @@ namespace Mellelix.DataAccess.Tests
             return r;
         }
 
-        // A: type T, group GA, sub-group SA, barcode 111. B: type 0, GB, SB, 222. C: T, GB, SA, no barcode.
+        // A: type T, group GA, sub-group SA, barcode 111. B: type 0, GB, SB, 222. C: T, GB, SA, no barcode. Descriptions z, y, x.
         DOProduct[] Range()
         {
             DOLookupExternal t = L("T"), sa = L("SA"), gb = L("GB");
             _type = t.LookupID;
-            var ps = new[] { P("A", t, L("GA"), sa), P("B", null, gb, L("SB")), P("C", t, gb, sa) };
+            var ps = new[] { P("A", t, L("GA"), sa, desc: "z"), P("B", null, gb, L("SB"), desc: "y"), P("C", t, gb, sa, desc: "x") };
             Db.Save(ps);
             Db.Save(B(ps[0], "111"), B(ps[1], "222"));
             return ps;
@@ -223,14 +223,17 @@ namespace Mellelix.DataAccess.Tests
         [Fact]
         public void ProductsUpdatedByPromotionDateUpdateFollowLevelDatesAndRanges()
         {
-            var ps = Range();
-            var lv = new[] { Lv(ps[0]), Lv(ps[1]), Lv(ps[2], 6) };
+            // D: deleted promotion, E: level not Normal, F: inactive promotion, G: inactive product.
+            var ps = Range().Concat(new[] { P("D"), P("E"), P("F"), P("G", active: false) }).ToArray();
+            Db.Save(ps.Skip(3).ToArray());
+            var lv = new[] { Lv(ps[0]), Lv(ps[1]), Lv(ps[2], 6), Lv(ps[3]), Lv(ps[4], 5, 1), Lv(ps[5]), Lv(ps[6]) };
             Db.Save(lv);
-            Db.Save(Pp(lv[0]), Pp(lv[1], 2), Pp(lv[2]));
-            string updated(string[] r, int type = 0) => Codes(_da.GetProductsUpdatedByPromotionDateUpdate(r[0], r[1], r[2], r[3],
-                r[4], r[5], r[6], r[7], D0, D1, D0, D1, type, 5, false, D, D));
+            Db.Save(Pp(lv[0]), Pp(lv[1], 2), Pp(lv[2]), Pp(lv[3], deleted: true), Pp(lv[4]), Pp(lv[5], active: false), Pp(lv[6]));
+            string updated(string[] r, int type = 0, bool inactive = false) => Codes(_da.GetProductsUpdatedByPromotionDateUpdate(r[0], r[1], r[2], r[3],
+                r[4], r[5], r[6], r[7], D0, D1, D0, D1, type, 5, inactive, D, D));
 
-            Assert.Equal(new[] { "A", "", "A" }, new[] { updated(R()), updated(R(0, "B")), updated(R(), _type) });
+            Assert.Equal(new[] { "A,G", "G", "A", "A,F,G" }, new[] { updated(R()), updated(R(0, "B")), updated(R(), _type), updated(R(), inactive: true) });
+            Assert.Equal(new[] { Promos(R()), Promos(R(), inactive: true) }, new[] { updated(R()), updated(R(), inactive: true) });
         }
 
         [Fact]
@@ -243,6 +246,8 @@ namespace Mellelix.DataAccess.Tests
             foreach (var (r, want) in Ranges)
                 Assert.Equal(want, Labels(r));
             Assert.Equal(new[] { "A,B", "A,B,C,D", "B", "A,C" }, new[] { Labels(R(), level: 5), Labels(R(), inactive: true), Labels(R(), -1), Labels(R(), _type) });
+            Assert.Equal("A,B,C C,B,A", string.Join(" ", new[] { "ProductCode", "Description" }.Select(by =>
+                J(_da.GetProductLabels("", Z, "", Z, "", Z, "", Z, 0, 0, false, by), p => p.ProductCode))));
         }
 
         [Fact]
