@@ -312,9 +312,9 @@ CREATE TABLE CustomerContact (
 );
 
 CREATE TABLE CustomerDeliveryAddress (
-  CustomerDeliveryAddressID INT AUTO_INCREMENT PRIMARY KEY,
   CustomerID INT NOT NULL,
-  ContactDetailID INT NOT NULL
+  ContactDetailID INT NOT NULL,
+  PRIMARY KEY (CustomerID, ContactDetailID)
 );
 
 CREATE TABLE CustomerBudget (

@@ -78,7 +78,7 @@ namespace Mellelix.DataAccess.Tests
             Db.Clear("CustomReport");
             Db.Exec("INSERT INTO CustomReport (ParentReportID, IsActive, IsDeleted) VALUES (@p0, 1, 0), (@p1, 1, 0), (NULL, 1, 0), (@p0, 0, 0), (@p0, 1, 1)", r[0].ReportID, r[3].ReportID);
 
-            Assert.Equal(r[0].ReportID, _common.GetCustomReports(Customers).Single().ParentReport.ReportID);
+            Assert.Equal("one", _common.GetCustomReports(Customers).Single().ParentReport.FileName);
         }
 
         [Fact]

@@ -94,6 +94,9 @@ namespace Mellelix.DataAccess.Tests
                     a.CustomerID, cds[2].ContactDetailID, cds[3].ContactDetailID);
 
             Assert.Equal("A", Db.Sorted(_da.GetCustomersPaged(true, false, "ASON bob", 0, 10, out _), c => c.CustomerCode));
+            var found = _da.GetCustomersPaged(true, false, null, 0, 10, out _).Single();
+            Assert.Equal("Bill,Bob Home,Work", Db.Sorted(found.AssociatedCustomerContacts, c => c.ContactDetailObject.FirstName) + " " +
+                Db.Sorted(found.DeliveryAddresses, d => d.FirstName));
         }
 
         [Fact]
@@ -112,7 +115,7 @@ namespace Mellelix.DataAccess.Tests
         {
             Cust("A"); Cust("B"); Cust("B");
 
-            Assert.Equal("A", _da.GetCustomerByCustomerCode("A").CustomerCode);
+            Assert.Equal("Ason", _da.GetCustomerByCustomerCode("A").ContactDetail.LastName);
             Assert.Null(_da.GetCustomerByCustomerCode("X"));
             Assert.Throws<NHibernate.NonUniqueResultException>(() => _da.GetCustomerByCustomerCode("B"));
         }

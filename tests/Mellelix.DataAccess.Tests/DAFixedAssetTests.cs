@@ -45,7 +45,7 @@ namespace Mellelix.DataAccess.Tests
             Db.Save(one, two, off, b, T("a", one), T("old", one, false), T("gone", one, true, true),
                     TD(one), TD(off), TD(two, deleted: true), TD(two, type: 6));
 
-            Assert.Equal(new[] { "a", "b" }, _fa.GetFixedAssetTypes(false).Select(t => t.Description));
+            Assert.Equal(new[] { "a1", "b2" }, _fa.GetFixedAssetTypes(false).Select(t => t.Description + t.FixedAssetTypeGLCode.Sequence));
             Assert.Equal(3, _fa.GetFixedAssetTypes(true).Count);
             Assert.True(_fa.GetFixedAssetTypeByDescription("gone").IsDeleted);
             Assert.Equal("b", _fa.GetFixedAssetTypeByID(b.FixedAssetTypeID).Description);
@@ -94,15 +94,16 @@ namespace Mellelix.DataAccess.Tests
         {
             Db.Clear("FixedAsset", "ViewDefField");
             Db.Exec("INSERT INTO FixedAsset VALUES (0, '', 'S', 1, 1, @p0, @p0, 0, 1, 0); INSERT INTO ViewDefField " +
-                    "(ViewDefID, FieldName) VALUES (1, 'AssetCode'), (1, 'NoSuchColumn'), (2, 'SerialNumber')", Min);
-            Db.Save(Asset("a"), Asset("off", active: false), Asset("sold", sold: D(1)), Asset("gone", deleted: true));
+                    "(ViewDefID, FieldName) VALUES (1, 'AssetCode'), (1, 'NoSuchColumn'), (2, 'SerialNumber'), (2, 'PurchaseDate')", Min);
+            Db.Save(Asset("a", bought: D(2)), Asset("off", active: false), Asset("sold", sold: D(1)), Asset("gone", deleted: true));
 
             var a = _fa.SearchFixedAssets(1, true, false, false).Single();
             Assert.True(a.AssetID > 0 && a.AssetCode == "a" && a.SerialNumber == null);
             Assert.Equal(3, _fa.SearchFixedAssets(1, true, true, true).Count);
             Assert.Equal("off", _fa.SearchFixedAssets(1, false, true, true).Single().AssetCode);
             Assert.Empty(_fa.SearchFixedAssets(1, false, false, true));
-            Assert.Equal("S", _fa.SearchFixedAssets(2, true, false, false).Single().SerialNumber);
+            var s = _fa.SearchFixedAssets(2, true, false, false).Single();
+            Assert.Equal("S" + D(2), s.SerialNumber + s.PurchaseDate);
         }
 
         [Fact]
@@ -204,8 +205,8 @@ namespace Mellelix.DataAccess.Tests
 
             Assert.Equal(Min, _fa.GetCurrentReconciliation().CommittedDate);
             Assert.False(_fa.GetCurrentRecUser(rec, staff, l2).IsActive);
-            Assert.Single(_fa.GetEnrolledRecUsers(rec));
-            Assert.Single(_fa.GetRecAssetsByLoc(rec, l1));
+            Assert.Equal("s", _fa.GetEnrolledRecUsers(rec).Single().StaffMember.StaffCode);
+            Assert.Equal("a1", _fa.GetRecAssetsByLoc(rec, l1).Single().FixedAsset.AssetCode);
             Assert.Equal(2, _fa.GetRecAssetsByRec(rec).Count);
             Assert.True(_fa.GetRecAssetByFixedAssetandRec(rec, a3).IsDeleted);
             Assert.Equal(a2.AssetID, _fa.GetFixedAssetRecAssetByID(r2.FixedAssetRecAssetID).FixedAsset.AssetID);

@@ -89,8 +89,9 @@ namespace Mellelix.DataAccess.Tests
         [Fact]
         public void SearchProductsReturnsTheViewFieldsByActiveFlags()
         {
-            Db.Exec("INSERT INTO ViewDefField (ViewDefID, FieldName) VALUES (1, 'ProductCode'), (1, 'NoSuchField'), (2, 'Description')");
+            Db.Exec("INSERT INTO ViewDefField (ViewDefID, FieldName) VALUES (1, 'ProductCode'), (1, 'NoSuchField'), (2, 'Description'), (2, 'TrackQuantities'), (2, 'ProductGroupID')");
             var a = P("A", desc: "a");
+            a.TrackQuantities = true;
             Db.Save(a, P("B", active: false), P("C", deleted: true));
             Zero();
             string search(int v, bool act, bool inact) => Db.Sorted(_da.SearchProducts(v, act, inact), r => r.ProductCode + r.Description);
@@ -98,6 +99,7 @@ namespace Mellelix.DataAccess.Tests
             Assert.Equal(a.ProductID, _da.SearchProducts(1, true, false).Single().ProductID);
             Assert.Equal(new[] { "A", "B", "A,B", "", "a" },
                 new[] { search(1, true, false), search(1, false, true), search(1, true, true), search(1, false, false), search(2, true, false) });
+            Assert.True(_da.SearchProducts(2, true, false).Single().TrackQuantities);
         }
 
         IList<DOProduct> Paged(string filter, bool act = true, bool inact = false, LookupGridType grid = LookupGridType.Products, int size = 9) =>

@@ -28,9 +28,9 @@ namespace Mellelix.DataAccess.Tests
         [Fact]
         public void SearchStaffMembersReturnsTheViewsFieldsOfTheStaffAsked()
         {
-            Staff("(0,'z',0,1,1,0),(10,'b',1,1,1,0),(11,'c',1,1,0,0),(12,'d',1,1,1,1)");
+            Staff("(0,'z',0,1,1,0),(10,'b',1,1,1,0),(11,'c',1,2,0,0),(12,'d',1,1,1,1)");
             Db.Clear("ViewDefField");
-            Db.Exec("INSERT INTO ViewDefField (ViewDefID, FieldName) VALUES (1,'StaffCode'),(1,'NoSuchColumn'),(2,'NoSuchColumn')");
+            Db.Exec("INSERT INTO ViewDefField (ViewDefID, FieldName) VALUES (1,'StaffCode'),(1,'NoSuchColumn'),(2,'NoSuchColumn'),(2,'DepartmentID')");
             string Search(int view, bool active, bool inactive) =>
                 string.Join(",", _staff.SearchStaffMembers(view, active, inactive).Select(r => r.StaffMemberID + r.StaffCode));
 
@@ -38,7 +38,7 @@ namespace Mellelix.DataAccess.Tests
             Assert.Equal("11c", Search(1, false, true));
             Assert.Equal("10b,11c", Search(1, true, true));
             Assert.Equal("", Search(1, false, false));
-            Assert.Equal("10,11", Search(2, true, true));
+            Assert.Equal("10:1,11:2", string.Join(",", _staff.SearchStaffMembers(2, true, true).Select(r => r.StaffMemberID + ":" + r.StaffCode + r.DepartmentID)));
         }
 
         [Fact]
