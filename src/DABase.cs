@@ -1,5 +1,6 @@
 using System; 
 using System.Collections;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
@@ -48,9 +49,9 @@ namespace Mellelix.DataAccess
         /// Shared by every instance in the process and keyed by the exact connection string text,
         /// so two strings that differ only in spacing or key order build separate factories.
         /// </summary>
-        private static Dictionary<string, ISessionFactory> _sessionFactoryCache = new Dictionary<string, ISessionFactory>();
+        private static ConcurrentDictionary<string, ISessionFactory> _sessionFactoryCache = new ConcurrentDictionary<string, ISessionFactory>();
 
-        private static Dictionary<string, ISessionFactory> SessionFactoryCache
+        private static ConcurrentDictionary<string, ISessionFactory> SessionFactoryCache
         {
             get
             {
@@ -79,7 +80,7 @@ namespace Mellelix.DataAccess
                     }
                 }
                 // This read and the unlocked check above happen outside the lock while another
-                // thread may be adding a different key to the same dictionary.
+                // thread may be adding a different key; the concurrent dictionary allows that.
                 return SessionFactoryCache[ConnectionString];
             }
         }
@@ -211,9 +212,10 @@ namespace Mellelix.DataAccess
                 }
                 catch (Exception)
                 {
-                    // The exception is swallowed after rollback, so callers get no signal that the
+                    // The exception is thrown on after rollback, so callers learn that the
                     // procedure failed.
                     trans.Rollback("APPNONQUERY789456");
+                    throw;
                 }
             }
             finally

@@ -63,10 +63,10 @@ namespace Mellelix.DataAccess.Tests
         }
 
         [Fact]
-        public void ExecuteNonQueryRollsBackAndSwallowsAFailingProcedure()
+        public void ExecuteNonQueryRollsBackAndThrowsWhenTheProcedureFails()
         {
             var da = new DAProcedures();
-            da.AddUser("ann", fail: true);
+            Assert.ThrowsAny<Exception>(() => da.AddUser("ann", fail: true));
 
             Assert.Equal(ConnectionState.Closed, da.GetSqlConnection().State);
             Assert.Equal(0L, Convert.ToInt64(da.CountUsersNamed("ann")));
