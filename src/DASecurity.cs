@@ -70,7 +70,7 @@ namespace Mellelix.DataAccess
 
                 // When includeInactive is false, only active users are kept; when true, no
                 // IsActive restriction is added at all.
-                if (!includeInactive && !includeInactive)
+                if (!includeInactive)
                 {
                     criterion = Restrictions.Eq("IsActive", true);
                 }

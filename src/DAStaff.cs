@@ -34,7 +34,7 @@ namespace Mellelix.DataAccess
 
                 // When includeInactive is false, only active staff are kept; when true, no
                 // IsActive restriction is added.
-                if (!includeInactive && !includeInactive)
+                if (!includeInactive)
                 {
                     criterion = Restrictions.Eq("IsActive", true);
                 }
