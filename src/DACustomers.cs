@@ -404,11 +404,9 @@ namespace Mellelix.DataAccess
                 criteria.CreateAlias("ProductTransactionObject", "tran");
                 criteria.Add(Restrictions.Between("tran.TransactionDate", dateFrom, dateTo));
 
-                var invoiceStatus = status;
-
                 // Saved means pending and not held; Held ignores the pending flag; Backorders is
                 // the union of pending and held. Any unlisted value behaves like All.
-                switch (invoiceStatus)
+                switch (status)
                 {
                     case InvoiceStatusType.Saved:
                         criteria.Add(Restrictions.Eq("IsPending", true))
