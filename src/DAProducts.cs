@@ -287,11 +287,11 @@ namespace Mellelix.DataAccess {
             
 
             using (ISession session = OpenSession()) {
-                List<DOProductStockSerial> query = session.Query<DOProductStockSerial>()
+                List<DOProductStockSerial> results = session.Query<DOProductStockSerial>()
                     .Where(serials => serials.SerialNumber == serialNumber && serials.ProductStockObject.ProductID == productID)
                     .ToList<DOProductStockSerial>();
 
-                return query.FirstOrDefault();
+                return results.FirstOrDefault();
             }
         }
 
@@ -301,7 +301,7 @@ namespace Mellelix.DataAccess {
         /// </summary>
         public List<DOProductStockSerial> GetProductStockSerialUnused(int productLocationID, int productID) {
             using (ISession session = OpenSession()) {
-                IList<DOProductStockSerial> query = session.CreateCriteria(typeof(DOProductStockSerial))
+                IList<DOProductStockSerial> results = session.CreateCriteria(typeof(DOProductStockSerial))
                     .Add(Restrict.Eq("IsActive", true))
                     .Add(Restrict.Eq("IsDeleted", false))
                     .Add(Restrict.Eq("SerialStatus", ProductSerialStatus.InStock))
@@ -310,7 +310,7 @@ namespace Mellelix.DataAccess {
                     .Add(Restrict.Eq("stock.ProductLocationID", productLocationID))
                     .List<DOProductStockSerial>();
 
-                return ((List<DOProductStockSerial>)query).ToList();
+                return results.ToList();
             }
         }
 

@@ -310,11 +310,11 @@ namespace Mellelix.DataAccess
                 // No IsActive or IsDeleted filter is applied, unlike GetApplicationSettings, so an
                 // inactive or deleted setting is still found. UniqueResult returns null when
                 // nothing matches and throws when the constant matches more than one row.
-                DOApplicationSetting resultList = session.CreateCriteria(typeof(DOApplicationSetting))
+                DOApplicationSetting applicationSetting = session.CreateCriteria(typeof(DOApplicationSetting))
                                                          .Add(Restrictions.Eq("Constant", appSettingConstant))
                                                          .UniqueResult<DOApplicationSetting>();
 
-                return resultList;
+                return applicationSetting;
             }
         }
 
